@@ -1,0 +1,9 @@
+namespace TorlaVex.Config
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class GeneralAccountManager
+    {
+    }
+}

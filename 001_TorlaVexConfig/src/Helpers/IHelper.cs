@@ -1,0 +1,9 @@
+namespace TorlaVex.Config.Helpers;
+
+/// <summary>
+/// 辅助操作
+/// </summary>
+public interface IHelper
+{
+
+}
