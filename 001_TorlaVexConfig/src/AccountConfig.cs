@@ -1,4 +1,5 @@
 using Torlavex.Models.App;
+using TorlaVex.Common.Enums;
 using System;
 using System.Windows.Media.Imaging;
 
@@ -19,7 +20,7 @@ namespace TorlaVex.Config
         /// Taken once from AppConfig.Group at type initialisation; later changes to the group are
         /// not seen by the properties that branch on it.
         /// </summary>
-        public static readonly PublishPlatform PackageChannel = (PublishPlatform)AppConfig.Group;
+        public static readonly DataServicesPlatform PackageChannel = (DataServicesPlatform)AppConfig.Group;
 
         public static string _appName;
         /// <summary>
@@ -30,7 +31,7 @@ namespace TorlaVex.Config
         {
             get
             {
-                if (PackageChannel == PublishPlatform.B360)
+                if (PackageChannel == DataServicesPlatform.B360)
                 {
                     return CamoryUI.CUI.GetLang("L_App_Title360");
                 }
@@ -105,7 +106,7 @@ namespace TorlaVex.Config
         {
             get
             {
-                if (PackageChannel == PublishPlatform.BZ)
+                if (PackageChannel == DataServicesPlatform.BZ)
                 {
                     return "/CamoryPDF;component/caj_BZ.ico";
                 }
@@ -114,7 +115,6 @@ namespace TorlaVex.Config
         }
 
 
-        public static BitmapImage _appIconImg;
         /// <summary>
         /// A new BitmapImage is built on each read; callers that reuse the image should keep their
         /// own reference.
@@ -123,7 +123,7 @@ namespace TorlaVex.Config
         {
             get
             {
-                if (PackageChannel == PublishPlatform.BZ)
+                if (PackageChannel == DataServicesPlatform.BZ)
                 {
                     return new BitmapImage(new Uri("/CamoryPDF;component/caj_BZ.ico", UriKind.Relative));
                 }

@@ -46,9 +46,7 @@ namespace TorlaVex.Config
         /// <summary> 百度翻译TOKEN </summary>
         public static string BdTranslateToken
         {
-            // Reads the key "BaiduTranslateAccessToken" while the setter writes
-            // "BdTranslateToken", so a value set here is not what the getter returns.
-            get => ConfigManager.GetDataHelper().GetOrDefault<string>("BaiduTranslateAccessToken");
+            get => ConfigManager.GetDataHelper().GetOrDefault<string>(nameof(BdTranslateToken));
             set
             {
                 _bdTranslateToken = value;

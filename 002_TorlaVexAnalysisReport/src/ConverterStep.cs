@@ -4,7 +4,7 @@ namespace TorlaVex.AnalysisReport
 {
     public class ConverterStep
     {
-        public static string TransStepName(TorlaVex.Tool.Enums.ConvertType showConverType, string stepStr) {
+        public static string TransStepName(TorlaVex.Tool.Enums.SemConvertType showConverType, string stepStr) {
             string stepResult = "_select";
             // A null stepStr throws here; any value but "2" or "3" keeps "_select".
             if (stepStr.Equals("2")) {

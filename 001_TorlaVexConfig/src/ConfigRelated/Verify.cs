@@ -46,7 +46,7 @@ public static class Verify
     /// <param name="value">字符串</param>
     /// <param name="name">字符串属性</param>
     /// <exception cref="ArgumentException"></exception>
-    public static void IsNullOrWhiteSpace(string? value, string name)
+    public static void IsNullOrWhiteSpace(this string? value, string name)
     {
         if (string.IsNullOrWhiteSpace(value))
         {
@@ -77,7 +77,7 @@ public static class Verify
     /// <param name="condition">是否为真时抛出异常</param>
     /// <param name="messge">消息文本</param>
     /// <exception cref="ArgumentException"></exception>
-    public static void CheckArgument(bool condition, string messge)
+    public static void CheckArgument(this bool condition, string messge)
     {
         if (condition)
         {

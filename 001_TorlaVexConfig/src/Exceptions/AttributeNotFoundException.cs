@@ -8,10 +8,11 @@ namespace TorlaVex.Config.Exceptions
     public class AttributeNotFoundException : Exception
     {
         /// <summary>
-        /// Carries only a message, with no inner exception.
+        /// 创建 特性不存在异常 实例
         /// </summary>
-        public AttributeNotFoundException(string message)
-            : base(message)
+        /// <param name="attributeName">特性名称</param>
+        public AttributeNotFoundException(string attributeName)
+            : base($"特性'{attributeName}'不存在")
         { }
     }
 }

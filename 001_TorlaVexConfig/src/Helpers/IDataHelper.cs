@@ -26,7 +26,7 @@ public interface IDataHelper : IHelper
     /// <param name="key">key</param>
     /// <param name="defaultValue">默认值</param>
     /// <returns></returns>
-    T GetOrDefault<T>(string key,T defaultValue);
+    T GetOrDefault<T>(string key,T defaultValue = default);
 
     /// <summary>
     /// 检查是否存在key

@@ -22,13 +22,13 @@ namespace TorlaVex.AnalysisReport.Sem
     /// </summary>
     public class SEMDataReport
     {
-        static string QHApi = "https://convert.dop.360.cn/uploadWebConvert";
+        static string QHApi = SemUtil.GetEndpoint("SEM_QH360_API", "https://convert.dop.360.cn/uploadWebConvert");
         /// <summary>
         /// This is a placeholder until GetBDToken overwrites it with SemHelp.config_token. The
         /// Baidu senders read it directly, so call GetBDToken first.
         /// </summary>
         static string token = "<BAIDU_OCPC_TOKEN>";
-        static string baiduAPI = "https://ocpc.baidu.com/ocpcapi/api/uploadConvertData";
+        static string baiduAPI = SemUtil.GetEndpoint("SEM_BAIDU_API", "https://ocpc.baidu.com/ocpcapi/api/uploadConvertData");
 
         /// <summary>
         /// Picks the sign, secret or token whose config key occurs in the stored orginUrl. If

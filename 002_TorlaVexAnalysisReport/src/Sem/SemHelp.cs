@@ -21,7 +21,7 @@ namespace TorlaVex.AnalysisReport.Sem
     /// </summary>
     public class SemHelp
     {
-        public static string url = "https://config.example/pc-config/CAJReader/CAJReader_Install-Config.json";
+        public static string url = SemUtil.GetEndpoint("SEM_CONFIG_URL", "https://config.example/pc-config/CAJReader/CAJReader_Install-Config.json");
         /// <summary>
         /// This also creates the directory. SemUtil prepends its own root, so the final path is
         /// that root combined with this whole path. Path.Combine returns the second path when that
@@ -30,7 +30,7 @@ namespace TorlaVex.AnalysisReport.Sem
         public static string locationPath = SemUtil.CreatUserRoleFilePath("CAJReader_Install-Config.json", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + AccountConfig.PackageName + "\\Configs");
         public static string BD_Url = "";
 
-        public const string PutDomainNameConfig_Url = "http://feedback.config.example/TorlaVexCleaner-PutDomainNameConfig.json";
+        public static readonly string PutDomainNameConfig_Url = SemUtil.GetEndpoint("SEM_DOMAIN_CONFIG_URL", "http://feedback.config.example/TorlaVexCleaner-PutDomainNameConfig.json");
         public static Dictionary<string, object> config_dic;
         /// <summary>
         /// Read from source.vid on first use of the type. Stays null if the file is missing or

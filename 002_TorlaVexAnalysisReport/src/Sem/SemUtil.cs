@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using TorlaVex.Config;
 
 namespace TorlaVex.AnalysisReport.Sem
 {
@@ -10,6 +11,16 @@ namespace TorlaVex.AnalysisReport.Sem
     public class SemUtil
     {
         private static readonly string AppName = "TorlaVexCleaner";
+
+        /// <summary>
+        /// The NP_APP_ environment setting named envKey (see AppEnv.GetEnvVal) when it is set,
+        /// else the URL named in the code.
+        /// </summary>
+        public static string GetEndpoint(string envKey, string defaultUrl)
+        {
+            var url = AppEnv.Current.GetEnvVal(envKey);
+            return string.IsNullOrWhiteSpace(url) ? defaultUrl : url;
+        }
         public static string GetRootFolder()
         {
 

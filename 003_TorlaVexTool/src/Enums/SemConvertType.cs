@@ -54,7 +54,23 @@ namespace TorlaVex.Tool.Enums
         /// <summary>
         /// 27	付费金额转化
         /// </summary>
-        PaymentAmount = 27
+        PaymentAmount = 27,
+        /// <summary>
+        /// 6	客户端软件下载
+        /// </summary>
+        ClickDownButton = 6,
+        /// <summary>
+        /// 4	客户端软件首次激活
+        /// </summary>
+        CreatNewUser = 4,
+        /// <summary>
+        /// 49	登录
+        /// </summary>
+        CreatNewAccount = 49,
+        /// <summary>
+        /// 90	购买转化
+        /// </summary>
+        OrderSucceeded = 90
 
     }
 }

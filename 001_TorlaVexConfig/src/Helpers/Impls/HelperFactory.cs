@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Management.Instrumentation;
 
 namespace TorlaVex.Config.Helpers.Impls
 {
@@ -37,7 +36,7 @@ namespace TorlaVex.Config.Helpers.Impls
             {
                 return helper;
             }
-            throw new InstanceNotFoundException();
+            throw new KeyNotFoundException(typeof(TInterface).FullName);
         }
 
         /// <summary>
@@ -61,7 +60,7 @@ namespace TorlaVex.Config.Helpers.Impls
             }
             else
             {
-                throw new InstanceNotFoundException();
+                throw new KeyNotFoundException(typeof(TInterface).FullName);
             }
             r_singleInstances[typeof(TInterface)] = repo;
             return repo;
