@@ -91,14 +91,14 @@ namespace TorlaVex.AnalysisReport.Sem
         }
 
         /// <summary>
-        /// Reports two conversions to Baidu, the payment event and then the amount. A null model
-        /// (no source.vid data or no orginUrl) or any other channel skips both. The model is
+        /// Reports two conversions to Baidu, the payment event and then the amount. A model without
+        /// orginUrl (no source.vid, or none in it) or any other channel skips both. The model is
         /// returned in either case.
         /// </summary>
         public static SEMReportModel SendNewUserPaymentMsg(int paymentAmount)
         {
             SEMReportModel reportModel = SEMDataReport.GetDownFileData();
-            if (reportModel != null && AccountConfig.PackageChannel == DataServicesPlatform.SemBaidu)
+            if (!string.IsNullOrEmpty(reportModel?.orginUrl) && AccountConfig.PackageChannel == DataServicesPlatform.SemBaidu)
             {
                 // Must come before sending so the static token holds the config value and not the
                 // placeholder.
@@ -174,7 +174,7 @@ namespace TorlaVex.AnalysisReport.Sem
                             SendMsgToQH(reportModel.qhclickid, eventName, orderNo);
                         }
                     }
-                    else if (AccountConfig.PackageChannel == DataServicesPlatform.SemBaidu)
+                    else if (AccountConfig.PackageChannel == DataServicesPlatform.SemBaidu && !string.IsNullOrEmpty(reportModel.orginUrl))
                     {
                         GetBDToken();
                         SendEventToBaidu(reportModel.orginUrl, type);
@@ -223,13 +223,13 @@ namespace TorlaVex.AnalysisReport.Sem
             try
             {
                 HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-                StreamReader sr = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding("utf-8"));
+                using StreamReader sr = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding("utf-8"));
                 return sr.ReadToEnd();
             }
             catch (WebException e)
             {
                 HttpWebResponse errorResponse = (HttpWebResponse)e.Response;
-                StreamReader sr = new StreamReader(errorResponse.GetResponseStream(), Encoding.GetEncoding("utf-8"));
+                using StreamReader sr = new StreamReader(errorResponse.GetResponseStream(), Encoding.GetEncoding("utf-8"));
                 return sr.ReadToEnd();
             }
         }
@@ -283,7 +283,7 @@ namespace TorlaVex.AnalysisReport.Sem
                 newStream.Close();
 
                 HttpWebResponse httpWebResponse_Login = (HttpWebResponse)httpWebRequest_Login.GetResponse();
-                StreamReader sr_Login = new StreamReader(httpWebResponse_Login.GetResponseStream(), Encoding.GetEncoding("utf-8"));
+                using StreamReader sr_Login = new StreamReader(httpWebResponse_Login.GetResponseStream(), Encoding.GetEncoding("utf-8"));
                 string text_login = sr_Login.ReadToEnd();
                 Console.WriteLine(text_login);
             }
