@@ -141,6 +141,7 @@ namespace TorlaVex.Tests
         [Fact]
         public void PathUtils_CreatesNumberedFoldersAndOverwritesText()
         {
+            Directory.CreateDirectory(AccountConfig.AppDataPath);
             foreach (var dir in Directory.GetDirectories(AccountConfig.AppDataPath, "PathTest*"))
             {
                 Directory.Delete(dir, true);
