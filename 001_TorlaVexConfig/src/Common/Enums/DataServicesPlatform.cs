@@ -1,7 +1,7 @@
 namespace TorlaVex.Common.Enums
 {
     /// <summary>
-    /// The channel a build is published on. None is at 0, so an unset group is the default channel.
+    /// The channel a build is published on. No member is at 0, so an unset group is the default channel.
     /// </summary>
     public enum DataServicesPlatform
     {
