@@ -240,12 +240,16 @@ namespace TorlaVex.Tests
             Channel.Run(DataServicesPlatform.SemBaidu, SemDataGetOnBaidu);
 
             Assert.Contains(_server.Requests, r => r.Path == "/config" && r.Method == "GET");
-            Assert.Contains(Posts("/baidu"), p => (int)p["conversionTypes"][0]["newType"] == (int)SemConvertType.CreatNewUser);
+            var posts = Posts("/baidu");
+            Assert.Equal(4, posts.Count(p => (int)p["conversionTypes"][0]["newType"] == (int)SemConvertType.CreatNewUser));
+            Assert.All(posts.Skip(1), p => Assert.Equal("BD-TOKEN", (string)p["token"]));
         }
 
         private static void SemDataGetOnBaidu()
         {
             var output = CaptureConsole(() => SemHelp.SemDataGet(true, DataServicesPlatform.SemBaidu));
+            // The three retries go one second apart, after the first report.
+            System.Threading.Thread.Sleep(3500);
             foreach (var field in new[] { "kid=K", "downExexName=setup.exe", "creativeid=C", "groupid=G", "planid=P", "qhclickid=Q", "pageVersion=V" })
             {
                 Assert.Contains("UserInfo " + field, output);
