@@ -139,19 +139,25 @@ namespace TorlaVex.Tests
         }
 
         [Fact]
-        public void PathUtils_CreatesNumberedFoldersAndOverwritesText()
+        public void PathUtils_KeepsFoldersNumbersPastFilesAndOverwritesText()
         {
             Directory.CreateDirectory(AccountConfig.AppDataPath);
             foreach (var dir in Directory.GetDirectories(AccountConfig.AppDataPath, "PathTest*"))
             {
                 Directory.Delete(dir, true);
             }
+            foreach (var taken in Directory.GetFiles(AccountConfig.AppDataPath, "PathTest*"))
+            {
+                File.Delete(taken);
+            }
 
             var first = PathUtils.CreateFileDirectoryIfNeed("PathTest");
-            var second = PathUtils.CreateFileDirectoryIfNeed("PathTest");
             Assert.Equal(Path.Combine(AccountConfig.AppDataPath, "PathTest"), first);
-            Assert.EndsWith(Path.DirectorySeparatorChar + "PathTest (1)", second);
-            Assert.True(Directory.Exists(second));
+            Assert.Equal(first, PathUtils.CreateFileDirectoryIfNeed("PathTest"));
+            File.WriteAllText(Path.Combine(AccountConfig.AppDataPath, "PathTestFile"), "");
+            var numbered = PathUtils.CreateFileDirectoryIfNeed("PathTestFile");
+            Assert.EndsWith(Path.DirectorySeparatorChar + "PathTestFile (1)", numbered);
+            Assert.True(Directory.Exists(numbered));
 
             Assert.Equal("", PathUtils.CreatUserRoleFilePath("", "PathTestEmpty"));
             var file = PathUtils.CreatUserRoleFilePath("role.txt", "PathTestRole");

@@ -5,8 +5,9 @@ namespace TorlaVex.Tool.Utils
     public class FileNameCheckHelper
     {
         /// <summary>
-        /// The path as given when no file or folder stands there, else the same path with the first
-        /// free number added before its extension, e.g. "a.txt" becomes "a (1).txt".
+        /// The path as given when no file stands there, else the same path with the first number
+        /// that no file holds added before its extension, e.g. "a.txt" becomes "a (1).txt".
+        /// A folder standing on the path is taken as the one wanted.
         /// </summary>
         public static string GetNewPathForDupes(string path)
         {
@@ -14,7 +15,7 @@ namespace TorlaVex.Tool.Utils
             var name = Path.GetFileNameWithoutExtension(path);
             var extension = Path.GetExtension(path);
             var newPath = path;
-            for (var i = 1; File.Exists(newPath) || Directory.Exists(newPath); i++)
+            for (var i = 1; File.Exists(newPath); i++)
             {
                 newPath = Path.Combine(directory, $"{name} ({i}){extension}");
             }
