@@ -80,6 +80,10 @@ namespace TorlaVex.Tests
             Assert.Equal("text", aes.Decrypt(aes.Encrypt("text")));
             Assert.Equal(new byte[] { 1, 2, 3 }, aes.Decrypt(aes.Encrypt(new byte[] { 1, 2, 3 })));
 
+            var ecb = ConfigManager.CreateAesHelper();
+            ecb.Mode = CipherMode.ECB;
+            Assert.Equal("Hello", ecb.Decrypt(ecb.Encrypt("Hello", "key", "iv"), "key", "iv"));
+
             var encrypted = aes.Encrypt("text", "key");
             string decrypted;
             try

@@ -138,10 +138,8 @@ namespace TorlaVex.Config.Helpers.Impls
                 {
                     aes.Key = GetKey(key);
                 }
-                // Padding and mode are fixed here and ignore the Padding and Mode properties, so
-                // data encrypted with other settings will not decrypt here.
-                aes.Padding = PaddingMode.PKCS7;
-                aes.Mode = CipherMode.CBC;
+                aes.Padding = Padding;
+                aes.Mode = Mode;
 
                 using (var transform = aes.CreateDecryptor())
                 {
