@@ -139,12 +139,11 @@ namespace TorlaVex.Config.Helpers.Impls
                                     }
                                     _curErrorCount++;
                                     await Task.Delay(_errorSleepTimeMs); // 内部出错，等待一段时间再进行尝试，以防出现忙等待
+                                    continue;
                                 }
                             }
                         }
 
-                        // A zero-length read that retries still reaches this write with zero
-                        // bytes, which also resets the error counter.
                         await fs.WriteAsync(buf, 0, readLen, _cts.Token);
                         // The progress value is the file length, not a running total of bytes
                         // read.
