@@ -28,6 +28,15 @@ namespace TorlaVex.Tests
     {
     }
 
+    public interface ISlowHelper : IHelper
+    {
+    }
+
+    public class SlowHelper : ISlowHelper
+    {
+        public SlowHelper() => Thread.Sleep(100);
+    }
+
     public class ConfigTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "torlavex-" + Guid.NewGuid().ToString("N"));
@@ -69,6 +78,13 @@ namespace TorlaVex.Tests
             ConfigManager.RegisterHelper<INoDefaultHelper, RegisteredHelper>();
             Assert.IsType<RegisteredHelper>(ConfigManager.HelperFactory.Create<INoDefaultHelper>());
             Assert.Same(ConfigManager.HelperFactory.Get<INoDefaultHelper>(), ConfigManager.HelperFactory.Get<INoDefaultHelper>());
+
+            ConfigManager.RegisterHelper<ISlowHelper, SlowHelper>();
+            var helpers = new System.Collections.Concurrent.ConcurrentBag<ISlowHelper>();
+            var threads = Enumerable.Range(0, 4).Select(_ => new Thread(() => helpers.Add(ConfigManager.HelperFactory.Get<ISlowHelper>()))).ToList();
+            threads.ForEach(t => t.Start());
+            threads.ForEach(t => t.Join());
+            Assert.Single(helpers.Distinct());
         }
 
         [Fact]

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace TorlaVex.Config.Helpers.Impls
 {
     /// <summary>
-    /// Maps helper interfaces to implementations, with optional cached single instances; only
-    /// Register takes the lock.
+    /// Maps helper interfaces to implementations, with optional cached single instances; Register,
+    /// Create and Get take the same lock.
     /// </summary>
     public class HelperFactory : IHelperFactory
     {
@@ -26,44 +26,50 @@ namespace TorlaVex.Config.Helpers.Impls
 
         public TInterface Create<TInterface>() where TInterface : IHelper
         {
-            // Registered mappings take priority over the ConfigManager defaults; the instance
-            // needs a public parameterless constructor.
-            if (r_interfaceDic.TryGetValue(typeof(TInterface), out var type))
+            lock (this)
             {
-                return (TInterface)Activator.CreateInstance(type)!;
+                // Registered mappings take priority over the ConfigManager defaults; the instance
+                // needs a public parameterless constructor.
+                if (r_interfaceDic.TryGetValue(typeof(TInterface), out var type))
+                {
+                    return (TInterface)Activator.CreateInstance(type)!;
+                }
+                if (ConfigRelated.ConfigManager.TryCreateDefaultImplement<TInterface>(out var helper))
+                {
+                    return helper;
+                }
+                throw new KeyNotFoundException(typeof(TInterface).FullName);
             }
-            if (ConfigRelated.ConfigManager.TryCreateDefaultImplement<TInterface>(out var helper))
-            {
-                return helper;
-            }
-            throw new KeyNotFoundException(typeof(TInterface).FullName);
         }
 
         /// <summary>
-        /// Get caches the first instance per interface; reading and filling the cache are not
-        /// locked, so parallel first calls can create two instances.
+        /// Get caches the first instance per interface; reading and filling the cache happen under
+        /// the lock, so parallel first calls share one instance.
         /// </summary>
         public TInterface Get<TInterface>() where TInterface : IHelper
         {
-            if (r_singleInstances.TryGetValue(typeof(TInterface), out var obj))
+            lock (this)
             {
-                return (TInterface)obj;
+                if (r_singleInstances.TryGetValue(typeof(TInterface), out var obj))
+                {
+                    return (TInterface)obj;
+                }
+                TInterface repo;
+                if (r_interfaceDic.TryGetValue(typeof(TInterface), out var type))
+                {
+                    repo = (TInterface)Activator.CreateInstance(type)!;
+                }
+                else if (ConfigRelated.ConfigManager.TryCreateDefaultImplement<TInterface>(out var helper))
+                {
+                    repo = helper;
+                }
+                else
+                {
+                    throw new KeyNotFoundException(typeof(TInterface).FullName);
+                }
+                r_singleInstances[typeof(TInterface)] = repo;
+                return repo;
             }
-            TInterface repo;
-            if (r_interfaceDic.TryGetValue(typeof(TInterface), out var type))
-            {
-                repo = (TInterface)Activator.CreateInstance(type)!;
-            }
-            else if (ConfigRelated.ConfigManager.TryCreateDefaultImplement<TInterface>(out var helper))
-            {
-                repo = helper;
-            }
-            else
-            {
-                throw new KeyNotFoundException(typeof(TInterface).FullName);
-            }
-            r_singleInstances[typeof(TInterface)] = repo;
-            return repo;
         }
     }
 }
