@@ -215,6 +215,9 @@ namespace TorlaVex.Tests
             Assert.Equal(3, execute.RunAndGetExitCode("sh", "-c \"exit 3\""));
             Assert.Equal("out\n", execute.RunAndGetOutput("sh", "-c \"echo out; echo err >&2\""));
             Assert.Equal("err\n", execute.RunAndGetOutput("sh", "-c \"echo err >&2\""));
+            var large = Task.Run(() => execute.RunAndGetOutput("sh", "-c \"yes e | head -c 100000 >&2; yes o | head -c 100000\""));
+            Assert.True(large.Wait(10000));
+            Assert.Equal(100000, large.Result.Length);
             Assert.Throws<ArgumentException>(() => execute.Run(" ", ""));
         }
 

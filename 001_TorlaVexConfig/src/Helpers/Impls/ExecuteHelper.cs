@@ -129,27 +129,30 @@ namespace TorlaVex.Config.Helpers.Impls
         }
 
         /// <summary>
-        /// Stdout is read to its end before stderr, so a child that fills the stderr pipe first can
-        /// block. Stderr is returned only when stdout is blank.
+        /// Stderr is read in the background while stdout is read to its end, and the wait for exit
+        /// comes after both, so a child that fills either pipe cannot block. Stderr is returned only
+        /// when stdout is blank.
         /// </summary>
         private string GetProcessOutput(Process p)
         {
-            // The output is read only after WaitForExit, so a child that writes more than the pipe
-            // buffer can hang before it exits.
+            var error = p.StandardError.ReadToEndAsync();
             var data = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
             if (!string.IsNullOrWhiteSpace(data))
             {
                 return data;
             }
 
-            data = p.StandardError.ReadToEnd();
+            data = error.Result;
             return data;
         }
         public string RunAndGetOutput(string fileName, ExecuteOptions options)
         {
             Verify.IsNullOrWhiteSpace(fileName, nameof(fileName));
             options = options ?? new ExecuteOptions();
-            options.WaitForExit = true;
+            // The options object passed in is changed: RunCore must not wait before the pipes are
+            // read, so WaitForExit is set to false and GetProcessOutput waits instead.
+            options.WaitForExit = false;
 
             if (options.Process != null)
             {
