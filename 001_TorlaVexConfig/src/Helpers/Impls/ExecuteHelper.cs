@@ -7,8 +7,9 @@ namespace TorlaVex.Config.Helpers.Impls
     public class ExecuteHelper : IExecuteHelper
     {
         /// <summary>
-        /// Always hides the window and redirects stdout and stderr, which needs UseShellExecute
-        /// false; with that setting the runas verb has no effect.
+        /// Hides the window and redirects stdout and stderr, which needs UseShellExecute false. With
+        /// RunAdmin the program starts through the shell instead, which the runas verb needs, and
+        /// its output is not redirected.
         /// </summary>
         public void RunCore(Process process, string fileName, ExecuteOptions options)
         {
@@ -28,15 +29,15 @@ namespace TorlaVex.Config.Helpers.Impls
             {
                 process.StartInfo.Verb = "runas";
             }
-            if(options.Encoding != null)
+            if(options.Encoding != null && !options.RunAdmin)
             {
                 process.StartInfo.StandardErrorEncoding = options.Encoding;
                 process.StartInfo.StandardOutputEncoding = options.Encoding;
             }
             process.StartInfo.CreateNoWindow = true;
-            process.StartInfo.UseShellExecute = false;
-            process.StartInfo.RedirectStandardError = true;
-            process.StartInfo.RedirectStandardOutput = true;
+            process.StartInfo.UseShellExecute = options.RunAdmin;
+            process.StartInfo.RedirectStandardError = !options.RunAdmin;
+            process.StartInfo.RedirectStandardOutput = !options.RunAdmin;
             process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
             process.Start();
