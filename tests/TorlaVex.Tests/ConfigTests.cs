@@ -236,6 +236,23 @@ namespace TorlaVex.Tests
 
                 Assert.Equal("Starting,Downloading,Completed", string.Join(",", states));
                 Assert.Equal("file content", File.ReadAllText(path));
+
+                download.Stop();
+                Assert.Equal(FileDownloadState.Completed, download.State);
+
+                var next = Path.Combine(_dir, "next.txt");
+                Task restarted = null;
+                download.FileDownloadStateChanged += (s, e) =>
+                {
+                    if (e.State == FileDownloadState.Completed && restarted == null)
+                    {
+                        restarted = download.Start(server.Url + "file", next);
+                    }
+                };
+                await download.Start(server.Url + "file", path);
+                await restarted;
+                Assert.Equal(FileDownloadState.Completed, download.State);
+                Assert.Equal("file content", File.ReadAllText(next));
             }
         }
 

@@ -91,10 +91,16 @@ namespace TorlaVex.Config.Helpers.Impls
         }
         public void Stop()
         {
+            // Only a running download is stopped; before any Start, or once it has ended, there is
+            // nothing to cancel and the state stays as it is.
+            if (State != FileDownloadState.Starting && State != FileDownloadState.Downloading)
+            {
+                return;
+            }
             OnFileDownloadStateChanged(FileDownloadState.Stopping);
-            // Stop before any Start throws, because _cts is still null.
+            // The source is disposed by the download task when it ends, not here, so the task
+            // still reads its token and reports Stopped.
             _cts!.Cancel();
-            _cts!.Dispose();
         }
 
         private void InitStart()
@@ -165,6 +171,7 @@ namespace TorlaVex.Config.Helpers.Impls
         }
         private Task StartDownloadTask()
         {
+            var cts = _cts!;
             return Task.Run(async () =>
             {
                 try
@@ -227,9 +234,9 @@ namespace TorlaVex.Config.Helpers.Impls
                 {
                     OnFileDownloadStateChanged(FileDownloadState.Error, ex);
                 }
-                // This runs on every exit path, so a later Stop on the same instance disposes an
-                // already disposed source.
-                _cts.Dispose();
+                // This runs on every exit path and disposes this run's own source, which a
+                // handler that has already started the next run has replaced in _cts.
+                cts.Dispose();
                 Console.WriteLine("DownloadTask Exit");
             }, _cts!.Token);
         }
