@@ -327,7 +327,8 @@ public class SystemIconHelper : ISystemIconHelper
         //扩展名含有exe都取文件图标，方便应用程序个性化桌面图标  
         if (fileInfo.Name.ToUpper().EndsWith(".EXE"))
         {
-            flags |= SHFileInfoFlags.ExeType;
+            // Without UseFileAttributes the shell reads the file itself and gives its own icon;
+            // ExeType cannot be combined with the icon flags.
         }
         else
         {
