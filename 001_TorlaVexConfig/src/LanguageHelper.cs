@@ -78,9 +78,10 @@ namespace TorlaVex.Config
         {
             try
             {
-                // Only the UI culture of the dispatcher thread changes; the cached Getlanguage
-                // value is not updated.
+                // The UI culture of the dispatcher thread changes, and the cached Getlanguage value
+                // follows it, so GetValue reads the new language.
                 Application.Current.Dispatcher.Thread.CurrentUICulture = new CultureInfo(code);
+                Getlanguage = code;
 
                 // Only a merged zh-CN dictionary is removed; any other previously added language
                 // stays merged beneath the new one.
@@ -131,15 +132,15 @@ namespace TorlaVex.Config
                 else
                 {
                     lang = Application.LoadComponent(new Uri("/Langs/" + language + ".xaml", UriKind.Relative)) as ResourceDictionary;
-                    // Keys are compared by their string form; a missing key or any load failure
-                    // returns an empty string.
-                    foreach (var tem in lang.Keys)
+                }
+                // Keys are compared by their string form; a missing key or any load failure
+                // returns an empty string.
+                foreach (var tem in lang.Keys)
+                {
+                    if (tem.ToString() == key)
                     {
-                        if (tem.ToString() == key)
-                        {
-                            retVal = lang[key].ToString();
-                            break;
-                        }
+                        retVal = lang[key].ToString();
+                        break;
                     }
                 }
             }
