@@ -218,6 +218,9 @@ namespace TorlaVex.Tests
             var large = Task.Run(() => execute.RunAndGetOutput("sh", "-c \"yes e | head -c 100000 >&2; yes o | head -c 100000\""));
             Assert.True(large.Wait(10000));
             Assert.Equal(100000, large.Result.Length);
+            var largeExit = Task.Run(() => execute.RunAndGetExitCode("sh", "-c \"yes | head -c 100000; exit 4\""));
+            Assert.True(largeExit.Wait(10000));
+            Assert.Equal(4, largeExit.Result);
             Assert.Throws<ArgumentException>(() => execute.Run(" ", ""));
         }
 

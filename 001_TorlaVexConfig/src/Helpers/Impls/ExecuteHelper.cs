@@ -43,6 +43,13 @@ namespace TorlaVex.Config.Helpers.Impls
             process.Start();
             if (options.WaitForExit)
             {
+                // A process made here is disposed after the wait and its pipes are never read, so
+                // they are drained meanwhile; a child that fills one could otherwise never exit.
+                if (options.Process == null && !options.RunAdmin)
+                {
+                    process.StandardOutput.ReadToEndAsync();
+                    process.StandardError.ReadToEndAsync();
+                }
                 // Without waiting, the process may still be running when the caller's using block
                 // disposes it.
                 process.WaitForExit();
