@@ -114,6 +114,17 @@ namespace TorlaVex.Tests
             queue.Dispose();
             Assert.Throws<ObjectDisposedException>(() => queue.Add(_ => { }));
             release.Set();
+
+            // A queue disposed while its worker finishes a task and goes back to wait must not
+            // bring the process down.
+            for (int i = 0; i < 1000; i++)
+            {
+                var idle = new TaskQueue();
+                idle.Add(_ => { });
+                Thread.Sleep(i % 2);
+                idle.Dispose();
+            }
+            Thread.Sleep(200);
         }
 
         [Fact]

@@ -335,10 +335,12 @@ namespace TorlaVex.Tool.Utils
             {
                 if (disposing)
                 {
+                    // The workers are stopped first, so none is left to wait on the event once it
+                    // is disposed.
+                    Stop();
+
                     _manager_event?.Dispose();
                     _manager_event = null;
-
-                    Stop();
                 }
 
                 disposedValue = true;
