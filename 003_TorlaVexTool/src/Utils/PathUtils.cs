@@ -69,7 +69,7 @@ namespace TorlaVex.Tool.Utils
         public static void TxtFileOverwrite(string filePath, string txtConteng)
         {
             //创建Txt文本文件流
-            FileStream fileStream = new FileStream(filePath, FileMode.Create);
+            using FileStream fileStream = new FileStream(filePath, FileMode.Create);
             //获取文件内容的字节数组
             byte[] bytes = System.Text.Encoding.Default.GetBytes(txtConteng);
             //写入Txt文本
