@@ -40,7 +40,7 @@ namespace TorlaVex.Tool.Utils
         {
             try
             {
-                Ping objPingSender = new Ping();
+                using Ping objPingSender = new Ping();
 
                 PingOptions options = new PingOptions();
                 options.DontFragment = true;
