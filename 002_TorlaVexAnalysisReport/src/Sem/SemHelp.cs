@@ -124,8 +124,7 @@ namespace TorlaVex.AnalysisReport.Sem
         }
         /// <summary>
         /// Empty url gives false. A download failure, an empty list or a null model gives true
-        /// (fail-open). Otherwise it is true only if the url contains a listed domain. A non-empty
-        /// list with no match leaves the previous value unchanged.
+        /// (fail-open). Otherwise it is true only if the url contains a listed domain.
         /// </summary>
         public static void SetIsContainOrginUrl(string url)
         {
@@ -151,6 +150,7 @@ namespace TorlaVex.AnalysisReport.Sem
                         return;
                     }
                 }
+                IsContainOrginUrl = false;
             }
             catch (Exception e)
             {
@@ -195,8 +195,8 @@ namespace TorlaVex.AnalysisReport.Sem
             return "";
         }
         /// <summary>
-        /// Overwrites the local config file with the download, then merges in defaults. Streams are
-        /// not closed on exceptions, and any failure returns false, leaving config_dic as it was.
+        /// Overwrites the local config file with the download, then merges in defaults. Any failure
+        /// returns false, leaving config_dic as it was.
         /// </summary>
         public static bool CompletDownConfigFile()
         {
@@ -204,13 +204,13 @@ namespace TorlaVex.AnalysisReport.Sem
             {
                 HttpWebRequest httpWebRequest = (HttpWebRequest)HttpWebRequest.Create(url);
 
-                HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                using HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
 
                 long fileSize = httpWebResponse.ContentLength;
 
-                Stream httpStream = httpWebResponse.GetResponseStream();
+                using Stream httpStream = httpWebResponse.GetResponseStream();
 
-                Stream fileStream = new FileStream(locationPath, FileMode.Create);
+                using Stream fileStream = new FileStream(locationPath, FileMode.Create);
 
                 long downSize = 0;
                 byte[] buffer = new byte[2048];
