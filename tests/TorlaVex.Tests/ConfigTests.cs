@@ -205,7 +205,7 @@ namespace TorlaVex.Tests
         }
 
         [Fact]
-        public void ExecuteHelper_RunsAndReadsExitCodeAndOutput()
+        public async Task ExecuteHelper_RunsAndReadsExitCodeAndOutput()
         {
             var execute = ConfigManager.GetExecuteHelper();
             var marker = Path.Combine(_dir, "ran");
@@ -216,11 +216,11 @@ namespace TorlaVex.Tests
             Assert.Equal("out\n", execute.RunAndGetOutput("sh", "-c \"echo out; echo err >&2\""));
             Assert.Equal("err\n", execute.RunAndGetOutput("sh", "-c \"echo err >&2\""));
             var large = Task.Run(() => execute.RunAndGetOutput("sh", "-c \"yes e | head -c 100000 >&2; yes o | head -c 100000\""));
-            Assert.True(large.Wait(10000));
-            Assert.Equal(100000, large.Result.Length);
+            Assert.Same(large, await Task.WhenAny(large, Task.Delay(10000)));
+            Assert.Equal(100000, (await large).Length);
             var largeExit = Task.Run(() => execute.RunAndGetExitCode("sh", "-c \"yes | head -c 100000; exit 4\""));
-            Assert.True(largeExit.Wait(10000));
-            Assert.Equal(4, largeExit.Result);
+            Assert.Same(largeExit, await Task.WhenAny(largeExit, Task.Delay(10000)));
+            Assert.Equal(4, await largeExit);
             Assert.Throws<ArgumentException>(() => execute.Run(" ", ""));
         }
 
