@@ -13,14 +13,14 @@ public static class Verify
     /// 抛出异常
     /// </summary>
     /// <param name="condition">是否为真时抛出异常</param>
-    /// <param name="messge">消息文本</param>
+    /// <param name="message">消息文本</param>
     /// <exception cref="Exception"></exception>
-    public static void ThrowIf(bool condition,string messge)
+    public static void ThrowIf(bool condition,string message)
     {
         if (condition)
         {
             // This throws the base Exception type, so callers can only catch it generically.
-            throw new Exception(messge);
+            throw new Exception(message);
         }
     }
 
@@ -75,13 +75,13 @@ public static class Verify
     /// 检查参数
     /// </summary>
     /// <param name="condition">是否为真时抛出异常</param>
-    /// <param name="messge">消息文本</param>
+    /// <param name="message">消息文本</param>
     /// <exception cref="ArgumentException"></exception>
-    public static void CheckArgument(this bool condition, string messge)
+    public static void CheckArgument(this bool condition, string message)
     {
         if (condition)
         {
-            throw new ArgumentException(messge);
+            throw new ArgumentException(message);
         }
     }
 

@@ -65,13 +65,13 @@ namespace TorlaVex.Tool.Utils
         /// 覆盖写入Txt文本的方法
         /// </summary>
         /// <param name="filePath"></param>
-        /// <param name="txtConteng"></param>
-        public static void TxtFileOverwrite(string filePath, string txtConteng)
+        /// <param name="txtContent"></param>
+        public static void TxtFileOverwrite(string filePath, string txtContent)
         {
             //创建Txt文本文件流
             using FileStream fileStream = new FileStream(filePath, FileMode.Create);
             //获取文件内容的字节数组
-            byte[] bytes = System.Text.Encoding.Default.GetBytes(txtConteng);
+            byte[] bytes = System.Text.Encoding.Default.GetBytes(txtContent);
             //写入Txt文本
             fileStream.Write(bytes, 0, bytes.Length);
             //写入操作缓冲区中所有的字节数组并写入Txt文本

@@ -158,7 +158,7 @@ public class SystemIconHelper : ISystemIconHelper
         /// <summary>
         /// 添加覆盖图层
         /// </summary>
-        AddOveylays = 0x000000020,
+        AddOverlays = 0x000000020,
 
         /// <summary>
         /// 属性已经指定
