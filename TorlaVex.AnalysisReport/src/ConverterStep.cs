@@ -4,7 +4,7 @@ namespace TorlaVex.AnalysisReport
 {
     public class ConverterStep
     {
-        public static string TransStepName(TorlaVex.Tool.Enums.SemConvertType showConverType, string stepStr) {
+        public static string TransStepName(TorlaVex.Tool.Enums.SemConvertType showConvertType, string stepStr) {
             string stepResult = "_select";
             // A null stepStr throws here; any value but "2" or "3" keeps "_select".
             if (stepStr.Equals("2")) {
@@ -13,8 +13,7 @@ namespace TorlaVex.AnalysisReport
                 stepResult = "_finish";
             }
             // The enum joins as its name, giving e.g. "Name_finish".
-            string strResult = showConverType + stepResult;
-            return strResult;
+            return showConvertType + stepResult;
         }
     }
 }

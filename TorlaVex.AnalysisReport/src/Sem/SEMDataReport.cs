@@ -261,31 +261,31 @@ namespace TorlaVex.AnalysisReport.Sem
         {
             try
             {
-                HttpWebRequest httpWebRequest_Login = (HttpWebRequest)WebRequest.Create(QHApi);
-                httpWebRequest_Login.Method = "POST";
+                HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(QHApi);
+                httpWebRequest.Method = "POST";
 
-                httpWebRequest_Login.ContentType = "application/json;charset=utf-8";
+                httpWebRequest.ContentType = "application/json;charset=utf-8";
 
                 // App-Key is the config "sign" and App-Sign is MD5(secret + exact body). The JSON
                 // must be serialized once and those same bytes sent, or the signature will not
                 // match.
-                string appkey_key = GetQH360Config(0);
+                string appKey = GetQH360Config(0);
                 string json = ToJson(dict);
-                string appsing_value = GetMD5WithString(GetQH360Config(1) + json);
-                httpWebRequest_Login.Headers["App-Key"] = appkey_key;
-                httpWebRequest_Login.Headers["App-Sign"] = appsing_value;
+                string appSign = GetMD5WithString(GetQH360Config(1) + json);
+                httpWebRequest.Headers["App-Key"] = appKey;
+                httpWebRequest.Headers["App-Sign"] = appSign;
 
                 byte[] data = Encoding.UTF8.GetBytes(json);
-                httpWebRequest_Login.ContentType = "application/json";
-                httpWebRequest_Login.ContentLength = data.Length;
-                Stream newStream = httpWebRequest_Login.GetRequestStream();
+                httpWebRequest.ContentType = "application/json";
+                httpWebRequest.ContentLength = data.Length;
+                Stream newStream = httpWebRequest.GetRequestStream();
                 newStream.Write(data, 0, data.Length);
                 newStream.Close();
 
-                HttpWebResponse httpWebResponse_Login = (HttpWebResponse)httpWebRequest_Login.GetResponse();
-                using StreamReader sr_Login = new StreamReader(httpWebResponse_Login.GetResponseStream(), Encoding.GetEncoding("utf-8"));
-                string text_login = sr_Login.ReadToEnd();
-                Console.WriteLine(text_login);
+                HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                using StreamReader sr = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding("utf-8"));
+                string text = sr.ReadToEnd();
+                Console.WriteLine(text);
             }
             catch (Exception e)
             {
@@ -376,21 +376,21 @@ namespace TorlaVex.AnalysisReport.Sem
             }
         }
 
-        private static SEMReportModel analyticalData(string bdDownDtr, string downExeName)
+        private static SEMReportModel analyticalData(string bdDownStr, string downExeName)
         {
-            if (!string.IsNullOrEmpty(bdDownDtr))
+            if (!string.IsNullOrEmpty(bdDownStr))
             {
                 // A JSON body of "null" deserializes to null and the next line throws. That
                 // happens outside GetDownFileData's catch only in the sense that its try also
                 // covers this call, so it ends up as an empty model.
-                SEMReportModel analytiDownData = JsonConvert.DeserializeObject<SEMReportModel>(bdDownDtr);
+                SEMReportModel downData = JsonConvert.DeserializeObject<SEMReportModel>(bdDownStr);
                 if (!string.IsNullOrEmpty(downExeName))
                 {
-                    analytiDownData.downExeName = downExeName;
+                    downData.downExeName = downExeName;
                 }
-                if (!string.IsNullOrEmpty(analytiDownData.orginUrl))
+                if (!string.IsNullOrEmpty(downData.orginUrl))
                 {
-                    return analytiDownData;
+                    return downData;
 
                 }
             }

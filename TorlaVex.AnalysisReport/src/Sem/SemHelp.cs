@@ -52,35 +52,35 @@ namespace TorlaVex.AnalysisReport.Sem
         public static void SemDataGet(bool isActive, DataServicesPlatform packageChannel)
         {
             int counts;
-            SEMReportModel sEMReportModel = SEMDataReport.SendDownloaderMsg(SemConvertType.CreatNewUser, !isActive);
+            SEMReportModel semReportModel = SEMDataReport.SendDownloaderMsg(SemConvertType.CreatNewUser, !isActive);
 
-            if (!string.IsNullOrEmpty(sEMReportModel?.keywordId))
+            if (!string.IsNullOrEmpty(semReportModel?.keywordId))
             {
-                AnalysisManager.AddUserInfoKeyValue("kid", sEMReportModel.keywordId);
+                AnalysisManager.AddUserInfoKeyValue("kid", semReportModel.keywordId);
             }
-            if (!string.IsNullOrEmpty(sEMReportModel?.downExeName))
+            if (!string.IsNullOrEmpty(semReportModel?.downExeName))
             {
-                AnalysisManager.AddUserInfoKeyValue("downExexName", sEMReportModel.downExeName);
+                AnalysisManager.AddUserInfoKeyValue("downExexName", semReportModel.downExeName);
             }
-            if (!string.IsNullOrEmpty(sEMReportModel?.creativeid))
+            if (!string.IsNullOrEmpty(semReportModel?.creativeid))
             {
-                AnalysisManager.AddUserInfoKeyValue("creativeid", sEMReportModel.creativeid);
+                AnalysisManager.AddUserInfoKeyValue("creativeid", semReportModel.creativeid);
             }
-            if (!string.IsNullOrEmpty(sEMReportModel?.groupid))
+            if (!string.IsNullOrEmpty(semReportModel?.groupid))
             {
-                AnalysisManager.AddUserInfoKeyValue("groupid", sEMReportModel.groupid);
+                AnalysisManager.AddUserInfoKeyValue("groupid", semReportModel.groupid);
             }
-            if (!string.IsNullOrEmpty(sEMReportModel?.planid))
+            if (!string.IsNullOrEmpty(semReportModel?.planid))
             {
-                AnalysisManager.AddUserInfoKeyValue("planid", sEMReportModel.planid);
+                AnalysisManager.AddUserInfoKeyValue("planid", semReportModel.planid);
             }
-            if (!string.IsNullOrEmpty(sEMReportModel?.qhclickid))
+            if (!string.IsNullOrEmpty(semReportModel?.qhclickid))
             {
-                AnalysisManager.AddUserInfoKeyValue("qhclickid", sEMReportModel.qhclickid);
+                AnalysisManager.AddUserInfoKeyValue("qhclickid", semReportModel.qhclickid);
             }
-            if (!string.IsNullOrEmpty(sEMReportModel?.pageVersion))
+            if (!string.IsNullOrEmpty(semReportModel?.pageVersion))
             {
-                AnalysisManager.AddUserInfoKeyValue("pageVersion", sEMReportModel.pageVersion);
+                AnalysisManager.AddUserInfoKeyValue("pageVersion", semReportModel.pageVersion);
             }
 
             if (packageChannel == DataServicesPlatform.SemQh360Waibao || packageChannel == DataServicesPlatform.SemBaidu)
@@ -172,7 +172,7 @@ namespace TorlaVex.AnalysisReport.Sem
                 if (System.IO.File.Exists(fullPath)) //判断文件是否存在
                 {
                     string str = File.ReadAllText(fullPath); //传入文件路径，读取文件文本
-                    SemDic = JsonConvert.DeserializeObject<Dictionary<string, object>>(str); ; //序列化
+                    SemDic = JsonConvert.DeserializeObject<Dictionary<string, object>>(str); //序列化
                     return SemDic;
                 }
                 return null;

@@ -38,8 +38,7 @@ namespace TorlaVex.AnalysisReport.Sem
             {
                 return "";
             }
-            string loactionPath = System.IO.Path.Combine(folderPath, fileName);
-            return loactionPath;
+            return System.IO.Path.Combine(folderPath, fileName);
         }
         public static string CreateFileDirectoryIfNeed(string directoryName)
         {
