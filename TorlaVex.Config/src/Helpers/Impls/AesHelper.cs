@@ -158,8 +158,7 @@ namespace TorlaVex.Config.Helpers.Impls
                                 {
                                     result.Write(buf, 0, size);
                                 }
-                                var ret = result.ToArray();
-                                return ret;
+                                return result.ToArray();
                             }
                         }
                     }
@@ -182,8 +181,7 @@ namespace TorlaVex.Config.Helpers.Impls
         {
             var bytes = Encoding.GetBytes(value);
             var encBytes = Encrypt(bytes, key, iv);
-            var text = System.Convert.ToBase64String(encBytes);
-            return text;
+            return System.Convert.ToBase64String(encBytes);
         }
         public string Encrypt(string value, string key)
         {
@@ -198,8 +196,7 @@ namespace TorlaVex.Config.Helpers.Impls
         {
             var encBytes = System.Convert.FromBase64String(value);
             var bytes = Decrypt(encBytes, key, iv);
-            var text = Encoding.GetString(bytes);
-            return text;
+            return Encoding.GetString(bytes);
         }
         public string Decrypt(string value, string key)
         {

@@ -151,8 +151,7 @@ namespace TorlaVex.Config.Helpers.Impls
                 return data;
             }
 
-            data = error.Result;
-            return data;
+            return error.Result;
         }
         public string RunAndGetOutput(string fileName, ExecuteOptions options)
         {
