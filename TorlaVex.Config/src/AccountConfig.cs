@@ -51,12 +51,12 @@ namespace TorlaVex.Config
         {
             get
             {
-                var _sourcePath = System.IO.Path.Combine(AppDataPath, "Translate");
-                if (!System.IO.Directory.Exists(_sourcePath))
+                var sourcePath = System.IO.Path.Combine(AppDataPath, "Translate");
+                if (!System.IO.Directory.Exists(sourcePath))
                 {
-                    System.IO.Directory.CreateDirectory(_sourcePath);
+                    System.IO.Directory.CreateDirectory(sourcePath);
                 }
-                return _sourcePath;
+                return sourcePath;
             }
         }
 
@@ -69,20 +69,20 @@ namespace TorlaVex.Config
         {
             get
             {
-                var _sourcePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TopSecret");
-                if (!System.IO.Directory.Exists(_sourcePath))
+                var sourcePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TopSecret");
+                if (!System.IO.Directory.Exists(sourcePath))
                 {
-                    System.IO.Directory.CreateDirectory(_sourcePath);
+                    System.IO.Directory.CreateDirectory(sourcePath);
                 }
                 //如果不存在则返回一个空文件
-                var _sampleFilePath = System.IO.Path.Combine(_sourcePath, "F9E3C522-8B3B-CD4D-4A16-618812E54905.pdf");
+                var sampleFilePath = System.IO.Path.Combine(sourcePath, "F9E3C522-8B3B-CD4D-4A16-618812E54905.pdf");
                 // An empty placeholder is created when the file is missing, so the returned path
                 // always names an existing file, possibly of zero bytes.
-                if (!System.IO.File.Exists(_sampleFilePath))
+                if (!System.IO.File.Exists(sampleFilePath))
                 {
-                    System.IO.File.Create(_sampleFilePath).Close();
+                    System.IO.File.Create(sampleFilePath).Close();
                 }
-                return _sampleFilePath;
+                return sampleFilePath;
             }
 
 

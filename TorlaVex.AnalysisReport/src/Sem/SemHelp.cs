@@ -228,8 +228,8 @@ namespace TorlaVex.AnalysisReport.Sem
                 if (File.Exists(locationPath))
                 {
                     string str = File.ReadAllText(locationPath);
-                    JavaScriptSerializer Serializer = new JavaScriptSerializer();
-                    config_dic = SortDifferentDic(Serializer.Deserialize<Dictionary<string, object>>(str), SemUtil.SetDefaultConfig());
+                    JavaScriptSerializer serializer = new JavaScriptSerializer();
+                    config_dic = SortDifferentDic(serializer.Deserialize<Dictionary<string, object>>(str), SemUtil.SetDefaultConfig());
                     SEMDataReport.SetTokenOrSign();
                     return true;
                 }
@@ -277,8 +277,8 @@ namespace TorlaVex.AnalysisReport.Sem
                 if (File.Exists(locationPath))
                 {
                     string str = File.ReadAllText(locationPath);
-                    JavaScriptSerializer Serializer = new JavaScriptSerializer();
-                    config_dic = SortDifferentDic(Serializer.Deserialize<Dictionary<string, object>>(str), SemUtil.SetDefaultConfig());
+                    JavaScriptSerializer serializer = new JavaScriptSerializer();
+                    config_dic = SortDifferentDic(serializer.Deserialize<Dictionary<string, object>>(str), SemUtil.SetDefaultConfig());
                     SEMDataReport.SetTokenOrSign();
                     Console.WriteLine("获取本地");
                 }
